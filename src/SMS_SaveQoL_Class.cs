@@ -341,8 +341,8 @@ namespace SMS_SaveQoL
 
         /// <summary>
         /// Removes the slot's file and its list entry. selectedItemIndex and
-        /// previousselectedItemIndex are not shifted, so after removing an earlier entry they point
-        /// at the next slot.
+        /// previousselectedItemIndex are shifted so that they keep pointing at the same slots; one that
+        /// pointed at the removed slot becomes -1, no slot loaded, as on a fresh start.
         /// </summary>
         private void DeleteItem(int index)
         {
@@ -362,6 +362,10 @@ namespace SMS_SaveQoL
 
                 // Assign the new list back to the itemList array
                 itemList = _itemList.ToArray();
+
+                // An index past the removed entry moves up by one; one on it becomes -1
+                selectedItemIndex = selectedItemIndex == index ? -1 : selectedItemIndex > index ? selectedItemIndex - 1 : selectedItemIndex;
+                previousselectedItemIndex = previousselectedItemIndex == index ? -1 : previousselectedItemIndex > index ? previousselectedItemIndex - 1 : previousselectedItemIndex;
             }
         }
 
