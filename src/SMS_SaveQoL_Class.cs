@@ -5,6 +5,7 @@ using System;
 using MyBox;
 using System.Collections.Generic;
 using System.Linq;
+[assembly: MelonInfo(typeof(SMS_SaveQoL.SMS_SaveQoL_Class), "SMS_SaveQoL", "1.0.0", "IxriLio")]
 
 namespace SMS_SaveQoL
 {
