@@ -185,37 +185,35 @@ namespace SMS_SaveQoL
         }
 
         /// <summary>
-        /// Runs every OnGUI pass while load is set, but does nothing unless both
-        /// previousselectedItemIndex and selectedItemIndex point inside itemList. On a first load
-        /// after a fresh start the previous index is -1, so nothing is copied, load stays true, and
-        /// the step is tried again on each later frame.
+        /// Runs on the OnGUI pass that sets load, and does nothing unless selectedItemIndex points
+        /// inside itemList. The live save is backed up only when previousselectedItemIndex points at
+        /// a slot; after a fresh start, or once that slot is deleted, it is -1 and the chosen slot is
+        /// loaded with no backup.
         /// </summary>
         private void Load()
         {
             //Set Previous to Current
             //Set Current to Selected
-            if (previousselectedItemIndex >= 0 && previousselectedItemIndex < itemList.Length)
+            if (selectedItemIndex >= 0 && selectedItemIndex < itemList.Length)
             {
+                // Define the file path
+                string previousfilePath = Path.Combine(Application.persistentDataPath, "previous.txt");
+
+                // Ensure that the selected item exists in the list before writing to the file
+                if (previousselectedItemIndex >= 0 && previousselectedItemIndex < itemList.Length)
+                {
+                    // Write the previous selected item to the file
+                    WriteToFile(previousfilePath, itemList[previousselectedItemIndex]);
+                }
+                // Define the file path
+                string lastfilePath = Path.Combine(Application.persistentDataPath, "last.txt");
+
+                // Ensure that the selected item exists in the list before writing to the file
                 if (selectedItemIndex >= 0 && selectedItemIndex < itemList.Length)
                 {
-                    // Define the file path
-                    string previousfilePath = Path.Combine(Application.persistentDataPath, "previous.txt");
-
-                    // Ensure that the selected item exists in the list before writing to the file
-                    if (previousselectedItemIndex >= 0 && previousselectedItemIndex < itemList.Length)
-                    {
-                        // Write the previous selected item to the file
-                        WriteToFile(previousfilePath, itemList[previousselectedItemIndex]);
-                    }
-                    // Define the file path
-                    string lastfilePath = Path.Combine(Application.persistentDataPath, "last.txt");
-
-                    // Ensure that the selected item exists in the list before writing to the file
-                    if (selectedItemIndex >= 0 && selectedItemIndex < itemList.Length)
-                    {
-                        // Write the selected item to the file
-                        WriteToFile(lastfilePath, itemList[selectedItemIndex]);
-                    }
+                    // Write the selected item to the file
+                    WriteToFile(lastfilePath, itemList[selectedItemIndex]);
+                }
 
 
 
@@ -223,8 +221,10 @@ namespace SMS_SaveQoL
 
 
 
-                    ///Backup
+                ///Backup
 
+                if (previousselectedItemIndex >= 0 && previousselectedItemIndex < itemList.Length)
+                {
                     // Get the file path for the source file
                     string currentsaveFile = Path.Combine(Application.persistentDataPath, "SaveFile.es3");
 
@@ -237,31 +237,31 @@ namespace SMS_SaveQoL
                     // chosen slot over the live save first, and the backup would then hold the
                     // chosen slot instead.
                     WriteToFile(previousDestination, File.ReadAllText(currentsaveFile));
-
-
-
-
-
-
-                    ///Load
-
-                    // Get the file path for the selected save file
-                    string selectedsaveFile = Path.Combine(Application.persistentDataPath, "SaveFile.es3." + itemList[selectedItemIndex]);
-
-                    // Get the file path for the destination file
-                    string destination = Path.Combine(Application.persistentDataPath, "SaveFile.es3");
-
-                    // The chosen slot's file is copied over the live save file, and only then does
-                    // the game reload from disk, so SaveManager.Load reads the slot that was
-                    // picked.
-                    WriteToFile(destination, File.ReadAllText(selectedsaveFile));
-
-
-                    Singleton<SaveManager>.Instance.Load();
-                    // Cleared only after a load that went through, so a load that is skipped
-                    // because an index is out of range stays pending.
-                    load = false;
                 }
+
+
+
+
+
+
+                ///Load
+
+                // Get the file path for the selected save file
+                string selectedsaveFile = Path.Combine(Application.persistentDataPath, "SaveFile.es3." + itemList[selectedItemIndex]);
+
+                // Get the file path for the destination file
+                string destination = Path.Combine(Application.persistentDataPath, "SaveFile.es3");
+
+                // The chosen slot's file is copied over the live save file, and only then does
+                // the game reload from disk, so SaveManager.Load reads the slot that was
+                // picked.
+                WriteToFile(destination, File.ReadAllText(selectedsaveFile));
+
+
+                Singleton<SaveManager>.Instance.Load();
+                // Cleared only after a load that went through, so a load that is skipped
+                // because the selected index is out of range stays pending.
+                load = false;
             }
         }
 
@@ -414,7 +414,7 @@ namespace SMS_SaveQoL
                 // Check if an item with the same name already exists
                 bool nameExists = itemList.Any(item => item.ToLower() == newName.ToLower());
 
-                if (!nameExists)
+                if (!nameExists && !string.IsNullOrEmpty(newName))
                 {
                     // Get the file path for the item under its old name
                     string oldNamePath = Path.Combine(Application.persistentDataPath, "SaveFile.es3." + oldName);

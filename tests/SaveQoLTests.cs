@@ -95,11 +95,14 @@ public class SaveQoLTests : IDisposable
     [Fact]
     public void LoadBacksUpTheLiveSaveAndCopiesTheChosenSlotOverIt()
     {
-        // With no slot loaded before, nothing is copied.
+        // With no slot loaded before, the chosen slot is loaded and no slot is written.
         Start();
         Pass(Button("b", "Load"));
-        Assert.Equal("live", File.ReadAllText(SavePath("SaveFile.es3")));
+        Assert.Equal("game b", File.ReadAllText(SavePath("SaveFile.es3")));
         Assert.Equal("game a", File.ReadAllText(SavePath("SaveFile.es3.a")));
+        Assert.Equal("game b", File.ReadAllText(SavePath("SaveFile.es3.b")));
+
+        File.WriteAllText(SavePath("SaveFile.es3"), "live");
 
         File.WriteAllText(SavePath("last.txt"), "a");
         Start();
