@@ -318,7 +318,7 @@ namespace SMS_SaveQoL
             GUI.ModalWindow(0, new Rect(Screen.width / 2 - 150, Screen.height / 10 - 75, 300, 150), DoDeleteConfirmation, "Delete Confirmation");
         }
 
-        private void DoDeleteConfirmation(int index)
+        private void DoDeleteConfirmation(int windowID)
         {
             // itemToDeleteIndex is set by the X button in the same frame that turns this window
             // on, so it is valid here.
